@@ -140,10 +140,11 @@ namespace ZENLEREX.WebService{
 		private void MultiCheck(DataSet i, DataSet o){
 			string code = Q(i, "BillIdNumberCode");
 			if(code != SalesOrder) throw new Refuse("不支持此单据类型的审核：" + code);
-			DataRow r = Order(Q(i, "BillID"));
+			// A bill not saved yet (the form's add state) has no audit done.
+			DataRow r = Q(i, "BillID") == "" ? null : Find("Xs_OrderMain", "OrderMainID", Q(i, "BillID"));
 			DataRow right = Rows(T("Gy_CheckRight")).FirstOrDefault(x => S(x["UserCode"]) == Q(i, "UserCode") && S(x["BillIdNumberCode"]) == code);
 			DataTable t = Make("ReturnTable", "CheckLevels:i,CheckedLevel:i,RightLevel:i,CheckerName,CheckDate");
-			t.Rows.Add(Levels(), S(r["Checker"]) == "" ? 0 : Flag(r) ? 2 : 1, right == null ? 0 : (int)D(right["RightLevel"]), S(r["CheckerName"]), S(r["CheckDate"]));
+			t.Rows.Add(Levels(), r == null || S(r["Checker"]) == "" ? 0 : Flag(r) ? 2 : 1, right == null ? 0 : (int)D(right["RightLevel"]), r == null ? "" : S(r["CheckerName"]), r == null ? "" : S(r["CheckDate"]));
 			Add(o, t, "ReturnTable");
 		}
 

@@ -65,9 +65,19 @@ namespace ZENLEREX.Tests
         public static void Act(Action action)
         {
             Failure = null;
-            action();
+            Timer watchdog = new Timer { Interval = 3000 };
+            watchdog.Tick += delegate
+            {
+                Form top = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Visible && f.Modal);
+                if (top == null || Steps.Count > 0) return;
+                Failure = new Exception("unexpected dialog " + top.GetType().Name + ": " + (top.GetType().Name == "MessageBoxForm" ? Field(top, "msgbox_text") : top.Text));
+                top.Close();
+            };
+            watchdog.Start();
+            try { action(); }
+            finally { watchdog.Dispose(); }
             if (Failure != null) throw new Exception("a dialog step failed", Failure);
-            Assert(Steps.Count == 0, Steps.Count + " dialog steps were not reached");
+            Assert(Steps.Count == 0, Steps.Count + " dialog steps were not reached; messages: " + string.Join(" | ", Messages));
         }
 
         public static ToolBarButton Button(Form form, string tag)
@@ -77,7 +87,7 @@ namespace ZENLEREX.Tests
 
         public static void Press(Form form, Keys key)
         {
-            Call(form, "OnKeyDown", new KeyEventArgs(key));
+            Act(() => Call(form, "OnKeyDown", new KeyEventArgs(key)));
         }
 
         /// <summary>Types into a text input and leaves it.</summary>

@@ -61,6 +61,7 @@ namespace ZENLEREX.Win.UserControl{
 		private void Box_Leave(object sender, EventArgs e){
 			if(Box.Text == EnterText) return;
 			EnterText = Box.Text;
+			_ValidityValue = string.Empty;
 			if(Reference != "" && Box.Text.Trim() != "") ReferenceFill();
 			if(TextChangedLeave != null) TextChangedLeave(this, EventArgs.Empty);
 		}

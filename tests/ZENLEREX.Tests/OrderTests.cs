@@ -1,0 +1,201 @@
+using System;
+using System.Data;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+using ZENLEREX.Client.Xs;
+using ZENLEREX.Win.Common;
+using ZENLEREX.Win.UserControl;
+
+namespace ZENLEREX.Tests
+{
+    public class OrderTests
+    {
+        /// <summary>Opens the order form as the list does for its row (0 = the first order).</summary>
+        private static Xs_Order Open(int state, int row = 0)
+        {
+            DataSet all = new DataSet();
+            DataSet request = new DataSet("Xs_Order_ConditionQuery");
+            request.Tables.Add(Condition("CusCode", ""));
+            Assert.True(StaticVariable.sZENLEREXWebService.Execute(request, ref all));
+            Xs_Order order = new Xs_Order();
+            order.QueryCondition = Condition("OrderMainID", all.Tables["ReturnTable"].Rows[row]["OrderMainID"].ToString());
+            order.OperationState = state;
+            order.QueryData = all.Tables["ReturnTable"];
+            order.Show();
+            return order;
+        }
+
+        private static DataTable Condition(string name, string value)
+        {
+            DataTable t = new DataTable("QueryCondition");
+            t.Columns.Add("Name");
+            t.Columns.Add("Value");
+            t.Rows.Add(name, value);
+            return t;
+        }
+
+        private static string Text(Xs_Order order, string name)
+        {
+            return order.FindControl(name).Text;
+        }
+
+        private static GridInput Grid(Xs_Order order)
+        {
+            return (GridInput)order.FindControl("Grid");
+        }
+
+        /// <summary>The order as the server now has it, read from the data file anew.</summary>
+        private static DataSet Stored(string file, string id)
+        {
+            DataSet result = new DataSet();
+            DataSet request = new DataSet("Xs_Order_QueryOne");
+            request.Tables.Add(Condition("OrderMainID", id));
+            new ZENLEREX.WebService.ZENLEREXWebService(file).Execute(request, ref result);
+            return result;
+        }
+
+        [Fact]
+        public void AddGetsANewCodeAndEachGridEditRecomputesTheAmounts()
+        {
+            Ui.Start();
+            Xs_Order order = Open(0);
+            Assert.Equal("3", Text(order, "OrderMainID"));
+            Assert.Equal("XD01" + DateTime.Today.ToString("yyyyMM") + "0003", Text(order, "OrderCode"));
+            Ui.Type(order.FindControl("CusCode"), "C001");
+            Assert.Equal("上海华东贸易有限公司", Text(order, "CusName"));
+            GridInput grid = Grid(order);
+            Ui.Edit(grid, 1, "MaterialCode", "M001");
+            Assert.Equal(new object[] { "件", 0.13m, 11.3m, false }, new[] { grid[1, "UnitName"], grid[1, "TaxRate"], grid[1, "TaxUnitPrice"], grid.Cols["AssiQuantity"].AllowEditing });
+            Assert.Equal(3, grid.Rows.Count);
+            Ui.Edit(grid, 1, "Quantity", 10m);
+            Assert.Equal(new object[] { 113m, 100m, 13m, 10m, 113m, 13m }, new[] { grid[1, "WholeMoney"], grid[1, "BillMoney"], grid[1, "TaxMoney"], grid[1, "UnitPrice"], grid[1, "CapWholeMoney"], grid[1, "CapTaxMoney"] });
+            Ui.Edit(grid, 1, "WholeMoney", 226m);
+            Assert.Equal(new object[] { 22.6m, 200m, 26m }, new[] { grid[1, "TaxUnitPrice"], grid[1, "BillMoney"], grid[1, "TaxMoney"] });
+            Ui.Edit(grid, 1, "TaxRate", 0m);
+            Assert.Equal(new object[] { 226m, 0m, 226m }, new[] { grid[1, "BillMoney"], grid[1, "TaxMoney"], grid[1, "CapBillMoney"] });
+            Ui.Edit(grid, 1, "TaxUnitPrice", 0m);
+            Assert.Null(grid[1, "WholeMoney"]);
+
+            Ui.Edit(grid, 2, "MaterialCode", "M002");
+            Ui.Edit(grid, 2, "Quantity", 20m);
+            Assert.Equal(2m, grid[2, "AssiQuantity"]);
+            Ui.Edit(grid, 2, "AssiQuantity", 3m);
+            Assert.Equal(new object[] { 30m, 1500m }, new[] { grid[2, "Quantity"], grid[2, "WholeMoney"] });
+            Ui.Edit(grid, 3, "MaterialCode", "M003");
+            Ui.Edit(grid, 3, "Quantity", 40m);
+            Ui.Edit(grid, 3, "AssiQuantity", 4m);
+            Assert.Equal(new object[] { 40m, 10m }, new[] { grid[3, "Quantity"], grid[3, "ConverRate"] });
+            Assert.Contains("数量: 80", ((Control)Ui.Field(grid, "SumLabel")).Text);
+            order.Close();
+        }
+
+        [Fact]
+        public void HeaderLeaveEventsRepriceAndRecomputeTheLocalAmounts()
+        {
+            Ui.Start();
+            Xs_Order order = Open(2);
+            Ui.Click(order, "UpdateButton");
+            GridInput grid = Grid(order);
+            Assert.Equal("KH-001", grid[1, "CusMaterialCode"]);
+            Assert.True(((MyInputText)order.FindControl("AccRate")).ReadOnly);
+            Ui.Type(order.FindControl("ForeignCurrCode"), "USD");
+            Assert.Equal(new[] { "美元", "7", "0" }, new[] { Text(order, "ForeignCurrName"), Text(order, "AccRate"), Text(order, "StandardFlag") });
+            Assert.False(((MyInputText)order.FindControl("AccRate")).ReadOnly);
+            Assert.Equal(791m, grid[1, "CapWholeMoney"]);
+            Ui.Type(order.FindControl("AccRate"), "8");
+            Assert.Equal(new object[] { 904m, 800m, 104m }, new[] { grid[1, "CapWholeMoney"], grid[1, "CapBillMoney"], grid[1, "CapTaxMoney"] });
+            Ui.Type(order.FindControl("CusCode"), "C003");
+            Assert.Equal(new object[] { 12m, 1.5m, 15m, "" }, new[] { grid[1, "PriceStandard"], grid[1, "TaxUnitPrice"], grid[1, "WholeMoney"], grid[1, "CusMaterialCode"] ?? "" });
+            order.Close();
+        }
+
+        [Fact]
+        public void SaveValidatesTheHeaderAndLinesWarnsBelowTheLimitPriceAndInserts()
+        {
+            string file = Ui.Start();
+            Xs_Order order = Open(0);
+            Ui.Answer(Ui.Message());
+            Ui.Click(order, "SaveButton");
+            Ui.Type(order.FindControl("CusCode"), "C999");
+            Ui.Answer(Ui.Message());
+            Ui.Click(order, "SaveButton");
+            Ui.Type(order.FindControl("CusCode"), "C002");
+            GridInput grid = Grid(order);
+            Ui.Edit(grid, 1, "MaterialCode", "M001");
+            Ui.Answer(Ui.Message());
+            Ui.Click(order, "SaveButton");
+            Ui.Edit(grid, 1, "Quantity", 10m);
+            Ui.Edit(grid, 1, "TaxUnitPrice", 5m);
+            Ui.Edit(grid, 1, "CusMaterialCode", "X1");
+            Ui.Answer(Ui.Message(), Ui.Message());
+            Ui.Click(order, "SaveButton");
+            Assert.Equal(new[] { "\"客户\"不能为空！", "\"客户\"[C999]不存在！", "第1行\"数量\"不能为空！",
+                "第(1)行产品的含税单价(5.0000)小于最低单价(10.0000)！", "第1行\"客户产品名称\"不能为空！" }, Ui.Messages);
+            Assert.Equal(0, order.OperationState);
+            Ui.Edit(grid, 1, "CusMaterialCode", null);
+            Ui.Answer(Ui.Message());
+            Ui.Click(order, "SaveButton");
+            Assert.Equal(2, order.OperationState);
+            Assert.True(Ui.Button(order, "UpdateButton").Enabled && Ui.Button(order, "CheckButton").Enabled);
+            DataSet stored = Stored(file, "3");
+            Assert.Equal("C002", stored.Tables["MainTable"].Rows[0]["CusCode"]);
+            Assert.Equal(new[] { 50m }, stored.Tables["DetailTable"].Rows.Cast<DataRow>().Select(r => (decimal)r["WholeMoney"]));
+            Assert.Equal("北京远大实业有限公司", Text(order, "CusName"));
+            order.Close();
+        }
+
+        [Fact]
+        public void EditSavesAsUpdateAndAnAuditedOrderCannotBeEditedOrDeleted()
+        {
+            string file = Ui.Start();
+            Xs_Order order = Open(2);
+            Ui.Press(order, Keys.F3);
+            Assert.Equal(1, order.OperationState);
+            Ui.Edit(Grid(order), 1, "Quantity", 20m);
+            Ui.Press(order, Keys.F6);
+            Assert.Equal(2, order.OperationState);
+            Assert.Equal(new[] { 226m, 1130m }, Stored(file, "1").Tables["DetailTable"].Rows.Cast<DataRow>().Select(r => (decimal)r["WholeMoney"]));
+            order.Close();
+            order = Open(2, 1);
+            Assert.Equal("张三", Text(order, "CheckerName"));
+            Assert.False(Ui.Button(order, "UpdateButton").Enabled || Ui.Button(order, "DelButton").Enabled);
+            Ui.Press(order, Keys.F3);
+            Assert.Equal(2, order.OperationState);
+            order.Close();
+        }
+
+        [Fact]
+        public void DeleteAsksThenShowsTheNextOrder()
+        {
+            string file = Ui.Start();
+            Xs_Order order = Open(2);
+            Ui.Answer(Ui.Message(DialogResult.No));
+            Ui.Click(order, "DelButton");
+            Assert.Equal("XD012026110001", Text(order, "OrderCode"));
+            Ui.Answer(Ui.Message(DialogResult.Yes));
+            Ui.Click(order, "DelButton");
+            Assert.Equal("XD012026110002", Text(order, "OrderCode"));
+            Assert.Equal(1, order.QueryData.Rows.Count);
+            Assert.Equal("Exception", Stored(file, "1").Tables[0].TableName);
+            order.Close();
+        }
+
+        [Fact]
+        public void QuitLeavesAddAndShowsTheListOrderAgain()
+        {
+            Ui.Start();
+            Xs_Order order = Open(0);
+            Ui.Type(order.FindControl("CusCode"), "C002");
+            Ui.Click(order, "QuitButton");
+            Assert.Equal(2, order.OperationState);
+            Assert.Equal("C001", Text(order, "CusCode"));
+            Assert.True(((MyInputText)order.FindControl("CusCode")).ReadOnly);
+            Ui.Press(order, Keys.F5);
+            Assert.Equal(0, order.OperationState);
+            Assert.Equal("", Text(order, "CusCode"));
+            Assert.Equal("0", Text(order, "PriceMode"));
+            order.Close();
+        }
+    }
+}
