@@ -197,5 +197,129 @@ namespace ZENLEREX.Tests
             Assert.Equal("0", Text(order, "PriceMode"));
             order.Close();
         }
+
+        [Fact]
+        public void AuditDoesEachLevelThenAbandonClearsIt()
+        {
+            Ui.Start();
+            Xs_Order order = Open(2);
+            Func<Form, bool> audit = Ui.On<ZENLEREX.Client.Gy.Gy_MultiCheck>(check => ((Button)Ui.Field(check, "CheckButton")).PerformClick());
+            Ui.Answer(audit);
+            Ui.Click(order, "CheckButton");
+            Assert.Equal(new[] { "U01", "张三", DateTime.Today.ToString("yyyy-MM-dd"), "False" }, new[] { "Checker", "CheckerName", "CheckDate", "TCheckFlag" }.Select(n => Text(order, n)));
+            Assert.False(Ui.Button(order, "UpdateButton").Enabled || Ui.Button(order, "DelButton").Enabled || Ui.Button(order, "CloseButton").Enabled);
+            Ui.Answer(audit);
+            Ui.Click(order, "CheckButton");
+            Assert.Equal("True", Text(order, "TCheckFlag"));
+            Assert.False(Ui.Button(order, "CheckButton").Enabled);
+            Assert.True(Ui.Button(order, "CloseButton").Enabled && Ui.Button(order, "AbandonCheckButton").Enabled);
+            Ui.Click(order, "AbandonCheckButton");
+            Assert.Equal(new[] { "", "", "False" }, new[] { "Checker", "CheckerName", "TCheckFlag" }.Select(n => Text(order, n)));
+            Assert.True(Ui.Button(order, "UpdateButton").Enabled && Ui.Button(order, "CheckButton").Enabled);
+            order.Close();
+
+            Ui.Start("U02");
+            order = Open(2);
+            Ui.Answer(Ui.Message());
+            Ui.Click(order, "CheckButton");
+            Assert.Equal(new[] { "您没有此功能的操作权限！" }, Ui.Messages);
+            Assert.Equal("", Text(order, "Checker"));
+            order.Close();
+        }
+
+        [Fact]
+        public void CloseNeedsAKnownReasonAndOpenReopens()
+        {
+            string file = Ui.Start();
+            Xs_Order order = Open(2, 1);
+            Func<Form, bool> audit = Ui.On<ZENLEREX.Client.Gy.Gy_MultiCheck>(check => ((Button)Ui.Field(check, "CheckButton")).PerformClick());
+            Ui.Answer(audit);
+            Ui.Click(order, "CheckButton");
+            Ui.Answer(Ui.On<Xs_OrderClose>(close =>
+            {
+                Ui.Answer(Ui.Message(), Ui.Message());
+                Ui.ClickButton(close, "OkButton");
+                Ui.Type(close.FindControl("CloseReasonCode"), "99");
+                Ui.ClickButton(close, "OkButton");
+            }));
+            Ui.Click(order, "CloseButton");
+            Assert.Equal(new[] { "\"关闭原因\"不能为空！", "此关闭原因不存在！" }, Ui.Messages);
+            Assert.Equal("0", Text(order, "CloseDownFlag"));
+            Ui.Answer(Ui.On<Xs_OrderClose>(close =>
+            {
+                Ui.Type(close.FindControl("CloseReasonCode"), "01");
+                Assert.Equal("客户取消", close.FindControl("CloseReasonName").Text);
+                Ui.ClickButton(close, "OkButton");
+            }));
+            Ui.Click(order, "CloseButton");
+            Assert.Equal("2", Text(order, "CloseDownFlag"));
+            Assert.Equal("01", Stored(file, "2").Tables["MainTable"].Rows[0]["CloseReasonCode"]);
+            Assert.False(Ui.Button(order, "CloseButton").Enabled || Ui.Button(order, "AbandonCheckButton").Enabled);
+            Ui.Click(order, "OpenButton");
+            Assert.Equal("0", Text(order, "CloseDownFlag"));
+            Assert.True(Ui.Button(order, "CloseButton").Enabled);
+            order.Close();
+        }
+
+        [Fact]
+        public void QuotationImportFillsTheOrderAndLocksItsSource()
+        {
+            Ui.Start();
+            Xs_Order order = Open(0);
+            Ui.Answer(Ui.On<Xs_OrderReferQuotationDsc>(dsc =>
+            {
+                GridInput lines = (GridInput)dsc.FindControl("Grid");
+                Ui.Type(dsc.FindControl("CusCode"), "C001");
+                Ui.ClickButton(dsc, "QueryButton");
+                Assert.Equal(2, lines.AvailabilityDataRows);
+                Ui.ClickButton(dsc, "AllClearButton");
+                Assert.Equal(0, lines.AvailabilityDataRows);
+                Ui.Answer(Ui.Message());
+                Ui.ClickButton(dsc, "OkButton");
+                Ui.ClickButton(dsc, "AllSelectButton");
+                Ui.ClickButton(dsc, "OkButton");
+            }));
+            Ui.Click(order, "QuotationButton");
+            Assert.Equal(new[] { "请选定一条销售报价单分录！" }, Ui.Messages);
+            Assert.Equal(new[] { "C001", "上海华东贸易有限公司", "BJ001", "3" }, new[] { "CusCode", "CusName", "QuotationCode", "OrderMainID" }.Select(n => Text(order, n)));
+            GridInput grid = Grid(order);
+            Assert.Equal(new object[] { "M001", 226m, 200m, 26m, "M002", 1695m }, new[] { grid[1, "MaterialCode"], grid[1, "WholeMoney"], grid[1, "BillMoney"], grid[1, "TaxMoney"], grid[2, "MaterialCode"], grid[2, "WholeMoney"] });
+            Assert.True(((MyInputText)order.FindControl("CusCode")).ReadOnly && ((MyInputText)order.FindControl("ForeignCurrCode")).ReadOnly);
+            Assert.False(order.FindControl("SellTypeCode").Enabled || grid.Cols["MaterialCode"].AllowEditing || grid.ShowInsert);
+            Assert.Equal(3, grid.Rows.Count);
+            order.Close();
+        }
+
+        [Fact]
+        public void NavigationMovesThroughTheListOrders()
+        {
+            Ui.Start();
+            Xs_Order order = Open(2);
+            Ui.Click(order, "TopRowButton");
+            Assert.Equal("XD012026110001", Text(order, "OrderCode"));
+            Ui.Click(order, "DownRowButton");
+            Assert.Equal("XD012026110002", Text(order, "OrderCode"));
+            Ui.Click(order, "DownRowButton");
+            Assert.Equal("XD012026110002", Text(order, "OrderCode"));
+            Ui.Click(order, "HeadRowButton");
+            Assert.Equal("XD012026110001", Text(order, "OrderCode"));
+            Ui.Click(order, "EndRowButton");
+            Assert.Equal("北京远大实业有限公司", Text(order, "CusName"));
+            Assert.Equal(24m, Grid(order)[1, "Quantity"]);
+            order.Close();
+        }
+
+        [Fact]
+        public void BalanceShowsTheCustomersFigures()
+        {
+            Ui.Start();
+            Xs_Order order = Open(2);
+            Ui.Click(order, "QueryBalanceButton");
+            Xs_OrderBalance balance = Application.OpenForms.OfType<Xs_OrderBalance>().Single();
+            Assert.Equal("C001", balance.CusCode);
+            Assert.Equal(new[] { "50000.00", "20000.00", "30000.00", "100000.00", "80000.00" }, new[] { "CusBalance", "CusCashBalance", "Cashable", "CusCreditBalance", "Creditable" }.Select(n => balance.FindControl(n).Text));
+            balance.Close();
+            order.Close();
+        }
     }
 }
