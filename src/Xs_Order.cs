@@ -964,6 +964,7 @@ namespace ZENLEREX.Client.Xs{
 					if(this.AddButton.Enabled){
 						if(!this.SecurityOperation(sender,this.AddButton.Tag.ToString())) return;
 						this.OperationState = 0;
+						this.UptateInputControlStateData();
 					}
 					break;
 				case System.Windows.Forms.Keys.F3:
