@@ -152,7 +152,11 @@ namespace ZENLEREX.Tests
             Xs_Order order = Open(2);
             Ui.Press(order, Keys.F3);
             Assert.Equal(1, order.OperationState);
-            Ui.Edit(Grid(order), 1, "Quantity", 20m);
+            GridInput grid = Grid(order);
+            Ui.Edit(grid, 1, "Quantity", 20m);
+            Ui.Edit(grid, 3, "MaterialCode", "M003");
+            Ui.Call((DataGridView)Ui.Field(grid, "View"), "OnKeyDown", new KeyEventArgs(Keys.Delete));
+            Assert.Equal(2, grid.AvailabilityDataRows);
             Ui.Press(order, Keys.F6);
             Assert.Equal(2, order.OperationState);
             Assert.Equal(new[] { 226m, 1130m }, Stored(file, "1").Tables["DetailTable"].Rows.Cast<DataRow>().Select(r => (decimal)r["WholeMoney"]));
@@ -286,7 +290,11 @@ namespace ZENLEREX.Tests
             Assert.Equal(new object[] { "M001", 226m, 200m, 26m, "M002", 1695m }, new[] { grid[1, "MaterialCode"], grid[1, "WholeMoney"], grid[1, "BillMoney"], grid[1, "TaxMoney"], grid[2, "MaterialCode"], grid[2, "WholeMoney"] });
             Assert.True(((MyInputText)order.FindControl("CusCode")).ReadOnly && ((MyInputText)order.FindControl("ForeignCurrCode")).ReadOnly);
             Assert.False(order.FindControl("SellTypeCode").Enabled || grid.Cols["MaterialCode"].AllowEditing || grid.ShowInsert);
+            Ui.Call(grid, "OnKeyDown", new KeyEventArgs(Keys.Delete));
             Assert.Equal(3, grid.Rows.Count);
+            Ui.Press(order, Keys.F6);
+            Ui.Press(order, Keys.F5);
+            Assert.True(grid.ShowInsert && grid.Cols["MaterialCode"].AllowEditing && !((MyInputText)order.FindControl("CusCode")).ReadOnly);
             order.Close();
         }
 

@@ -23,6 +23,7 @@ namespace ZENLEREX.Tests
         /// <summary>A fresh copy of the seed data behind the server replacement, for this user.</summary>
         public static string Start(string user = "U01")
         {
+            foreach (Form f in Application.OpenForms.Cast<Form>().ToList()) f.Dispose();
             string file = Path.Combine(Path.GetTempPath(), "ZENLEREX" + Guid.NewGuid().ToString("N") + ".xml");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ZENLEREXData.xml"), file);
             StaticVariable.OperationUserCode = user;
@@ -104,6 +105,7 @@ namespace ZENLEREX.Tests
         {
             grid[row, col] = value;
             DataGridView view = (DataGridView)Field(grid, "View");
+            view.CurrentCell = view[grid.Cols[col].Index, row - grid.Rows.Fixed];
             Call(view, "OnCellEndEdit", new DataGridViewCellEventArgs(grid.Cols[col].Index, row - grid.Rows.Fixed));
         }
 
