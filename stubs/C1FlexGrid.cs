@@ -122,15 +122,12 @@ namespace C1.Win.C1FlexGrid{
 			public int Count{ get{ return List.Count; } }
 			public Column this[int index]{ get{ return List[index]; } }
 			public bool Contains(string name){
-				foreach(Column c in List)
-					if(string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase)) return true;
-				return false;
+				return List.Exists(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
 			}
 			public Column this[string name]{
 				get{
-					foreach(Column c in List)
-						if(string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase)) return c;
-					throw new ArgumentException("列不存在：" + name);
+					if(!Contains(name)) throw new ArgumentException("列不存在：" + name);
+					return List.Find(c => string.Equals(c.Name, name, StringComparison.OrdinalIgnoreCase));
 				}
 			}
 			/// <summary>

@@ -11,6 +11,9 @@ namespace ZENLEREX.Tests
 {
     public class OrderTests
     {
+        /// <summary>Answers the audit dialog with its 审核 button.</summary>
+        private static readonly Func<Form, bool> Audit = Ui.On<ZENLEREX.Client.Gy.Gy_MultiCheck>(check => ((Button)Ui.Field(check, "CheckButton")).PerformClick());
+
         /// <summary>Opens the order form as the list does for its row (0 = the first order).</summary>
         private static Xs_Order Open(int state, int row = 0)
         {
@@ -207,12 +210,11 @@ namespace ZENLEREX.Tests
         {
             Ui.Start();
             Xs_Order order = Open(2);
-            Func<Form, bool> audit = Ui.On<ZENLEREX.Client.Gy.Gy_MultiCheck>(check => ((Button)Ui.Field(check, "CheckButton")).PerformClick());
-            Ui.Answer(audit);
+            Ui.Answer(Audit);
             Ui.Click(order, "CheckButton");
             Assert.Equal(new[] { "U01", "张三", DateTime.Today.ToString("yyyy-MM-dd"), "False" }, new[] { "Checker", "CheckerName", "CheckDate", "TCheckFlag" }.Select(n => Text(order, n)));
             Assert.False(Ui.Button(order, "UpdateButton").Enabled || Ui.Button(order, "DelButton").Enabled || Ui.Button(order, "CloseButton").Enabled);
-            Ui.Answer(audit);
+            Ui.Answer(Audit);
             Ui.Click(order, "CheckButton");
             Assert.Equal("True", Text(order, "TCheckFlag"));
             Assert.False(Ui.Button(order, "CheckButton").Enabled);
@@ -236,8 +238,7 @@ namespace ZENLEREX.Tests
         {
             string file = Ui.Start();
             Xs_Order order = Open(2, 1);
-            Func<Form, bool> audit = Ui.On<ZENLEREX.Client.Gy.Gy_MultiCheck>(check => ((Button)Ui.Field(check, "CheckButton")).PerformClick());
-            Ui.Answer(audit);
+            Ui.Answer(Audit);
             Ui.Click(order, "CheckButton");
             Ui.Answer(Ui.On<Xs_OrderClose>(close =>
             {
