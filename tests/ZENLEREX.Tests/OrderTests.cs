@@ -163,6 +163,15 @@ namespace ZENLEREX.Tests
             Ui.Press(order, Keys.F6);
             Assert.Equal(2, order.OperationState);
             Assert.Equal(new[] { 226m, 1130m }, Stored(file, "1").Tables["DetailTable"].Rows.Cast<DataRow>().Select(r => (decimal)r["WholeMoney"]));
+            Ui.Press(order, Keys.F3);
+            DataSet audited = new DataSet(), request = new DataSet("Xs_Order_Check");
+            request.Tables.Add(Condition("OrderMainID", "1"));
+            request.Tables[0].Rows.Add("Checker", "U01");
+            Assert.True(StaticVariable.sZENLEREXWebService.Execute(request, ref audited));
+            Ui.Answer(Ui.Message());
+            Ui.Press(order, Keys.F6);
+            Assert.Equal(new[] { "当前单据已审核,不能修改！" }, Ui.Messages);
+            Assert.Equal(1, order.OperationState);
             order.Close();
             order = Open(2, 1);
             Assert.Equal("张三", Text(order, "CheckerName"));
