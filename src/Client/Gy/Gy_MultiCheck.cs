@@ -57,8 +57,8 @@ namespace ZENLEREX.Client.Gy{
 		/// </summary>
 		public void CheckStatusDeal(){
 			DataSet resultDataSet;
-			if(!AccessDataSet.Execute("Gy_MultiCheck", AccessDataSet.ConditionTable("BillID", BillID.ToString(), "BillIdNumberCode", BillIdNumberCode, "UserCode", StaticVariable.OperationUserCode), out resultDataSet)){
-				MessageWindow.Show(AccessDataSet.Message(resultDataSet), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			if(!AccessDataSet.Execute("Gy_MultiCheck", out resultDataSet, AccessDataSet.ConditionTable("BillID", BillID.ToString(), "BillIdNumberCode", BillIdNumberCode, "UserCode", StaticVariable.OperationUserCode))){
+				AccessDataSet.ShowMessage(resultDataSet);
 				return;
 			}
 			State = resultDataSet.Tables["ReturnTable"].Rows[0];
@@ -92,8 +92,8 @@ namespace ZENLEREX.Client.Gy{
 
 		private void CheckButton_Click(object sender, EventArgs e){
 			DataSet resultDataSet;
-			if(!AccessDataSet.Execute(CheckOperationCode, AccessDataSet.ConditionTable("OrderMainID", BillID.ToString(), "Checker", StaticVariable.OperationUserCode), out resultDataSet))
-				MessageWindow.Show(AccessDataSet.Message(resultDataSet), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			if(!AccessDataSet.Execute(CheckOperationCode, out resultDataSet, AccessDataSet.ConditionTable("OrderMainID", BillID.ToString(), "Checker", StaticVariable.OperationUserCode)))
+				AccessDataSet.ShowMessage(resultDataSet);
 			Close();
 		}
 	}

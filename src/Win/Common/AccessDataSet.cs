@@ -24,20 +24,20 @@ namespace ZENLEREX.Win.Common{
 		}
 
 		/// <summary>
-		/// 把条件表（可为空）发往服务器执行操作
+		/// 把各表（的副本）发往服务器执行操作
 		/// </summary>
-		internal static bool Execute(string OperationCode, DataTable Condition, out DataSet resultDataSet){
+		internal static bool Execute(string OperationCode, out DataSet resultDataSet, params DataTable[] Tables){
 			DataSet DataSetForServer = new DataSet(OperationCode);
-			if(Condition != null) DataSetForServer.Tables.Add(Condition.Copy());
+			foreach(DataTable t in Tables) DataSetForServer.Tables.Add(t.Copy());
 			resultDataSet = new DataSet();
 			return StaticVariable.sZENLEREXWebService.Execute(DataSetForServer, ref resultDataSet);
 		}
 
 		/// <summary>
-		/// 服务器返回的出错信息
+		/// 提示服务器返回的出错信息
 		/// </summary>
-		internal static string Message(DataSet resultDataSet){
-			return resultDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim();
+		internal static void ShowMessage(DataSet resultDataSet){
+			MessageWindow.Show(resultDataSet.Tables["Exception"].Rows[0]["Message"].ToString().Trim(), StaticVariable.MessageBoxTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Error);
 		}
 	}
 }

@@ -30,8 +30,8 @@ namespace ZENLEREX.Win.Common{
 		/// </summary>
 		public static bool Security(string MenuCode){
 			System.Data.DataSet resultDataSet;
-			if(AccessDataSet.Execute("Gy_Security", AccessDataSet.ConditionTable("UserCode", StaticVariable.OperationUserCode, "MenuCode", MenuCode), out resultDataSet)) return true;
-			MessageWindow.Show(AccessDataSet.Message(resultDataSet), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			if(AccessDataSet.Execute("Gy_Security", out resultDataSet, AccessDataSet.ConditionTable("UserCode", StaticVariable.OperationUserCode, "MenuCode", MenuCode))) return true;
+			AccessDataSet.ShowMessage(resultDataSet);
 			return false;
 		}
 

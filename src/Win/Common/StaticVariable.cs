@@ -23,7 +23,7 @@ namespace ZENLEREX.Win.Common{
 		public static string GetAccInformation(string Code){
 			if(AccInformation == null){
 				System.Data.DataSet resultDataSet;
-				if(!AccessDataSet.Execute("Gy_AccInformation", null, out resultDataSet)) return "";
+				if(!AccessDataSet.Execute("Gy_AccInformation", out resultDataSet)) return "";
 				AccInformation = resultDataSet.Tables["ReturnTable"];
 			}
 			foreach(System.Data.DataRow dr in AccInformation.Rows)

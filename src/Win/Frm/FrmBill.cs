@@ -2,6 +2,7 @@ namespace ZENLEREX.Win.Frm{
 	using System;
 	using System.Collections.Generic;
 	using System.Data;
+	using System.Linq;
 	using System.Windows.Forms;
 	using ZENLEREX.Win.Common;
 	using ZENLEREX.Win.UserControl;
@@ -114,7 +115,7 @@ namespace ZENLEREX.Win.Frm{
 				resultDataSet = null;
 				return false;
 			}
-			return AccessDataSet.Execute(OperationCode, Condition, out resultDataSet);
+			return AccessDataSet.Execute(OperationCode, out resultDataSet, Condition);
 		}
 
 		/// <summary>
@@ -128,10 +129,7 @@ namespace ZENLEREX.Win.Frm{
 		/// 保存单据；成功后 QueryCondition 指向所存单据
 		/// </summary>
 		public bool SaveOperation(string OperationCode, DataSet BillData, out DataSet resultDataSet){
-			DataSet DataSetForServer = new DataSet(OperationCode);
-			foreach(DataTable t in BillData.Tables) DataSetForServer.Tables.Add(t.Copy());
-			resultDataSet = new DataSet();
-			if(!StaticVariable.sZENLEREXWebService.Execute(DataSetForServer, ref resultDataSet)) return false;
+			if(!AccessDataSet.Execute(OperationCode, out resultDataSet, BillData.Tables.Cast<DataTable>().ToArray())) return false;
 			QueryCondition = AccessDataSet.ConditionTable(QueryConditionObjectCode, FindControl(BillIDObjectCode).Text);
 			return true;
 		}
@@ -170,8 +168,8 @@ namespace ZENLEREX.Win.Frm{
 			BillID = "";
 			BillCode = "";
 			DataSet resultDataSet;
-			if(!AccessDataSet.Execute("Gy_GetBillIdCode", AccessDataSet.ConditionTable("CompanyID", CompanyID, "BillIdNumberCode", BillIdNumberCode, "BillDate", BillDate), out resultDataSet)){
-				MessageWindow.Show(AccessDataSet.Message(resultDataSet), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			if(!AccessDataSet.Execute("Gy_GetBillIdCode", out resultDataSet, AccessDataSet.ConditionTable("CompanyID", CompanyID, "BillIdNumberCode", BillIdNumberCode, "BillDate", BillDate))){
+				AccessDataSet.ShowMessage(resultDataSet);
 				return false;
 			}
 			BillID = resultDataSet.Tables["ReturnTable"].Rows[0]["BillID"].ToString();

@@ -83,8 +83,8 @@ namespace ZENLEREX.Win.Frm{
 			foreach(Control c in Inputs)
 				if(c is InputControl && ((InputControl)c).Value.Trim() != "") Condition.Rows.Add(c.Name, ((InputControl)c).Value.Trim());
 			DataSet resultDataSet;
-			if(!AccessDataSet.Execute(ServerQueryOperationObjectCode, Condition, out resultDataSet)){
-				MessageWindow.Show(AccessDataSet.Message(resultDataSet), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			if(!AccessDataSet.Execute(ServerQueryOperationObjectCode, out resultDataSet, Condition)){
+				AccessDataSet.ShowMessage(resultDataSet);
 				return;
 			}
 			LastQueryData = resultDataSet.Tables[QueryReturnTableName];

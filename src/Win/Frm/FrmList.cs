@@ -1,6 +1,7 @@
 namespace ZENLEREX.Win.Frm{
 	using System;
 	using System.Data;
+	using System.Linq;
 	using System.Windows.Forms;
 	using ZENLEREX.Win.Common;
 	using ZENLEREX.Win.UserControl;
@@ -71,11 +72,9 @@ namespace ZENLEREX.Win.Frm{
 		/// 按 QueryCondition 查询并显示结果
 		/// </summary>
 		public void QueryOperation(){
-			DataSet DataSetForServer = new DataSet(ServerQueryOperationObjectCode);
-			foreach(DataTable t in QueryCondition.Tables) DataSetForServer.Tables.Add(t.Copy());
-			DataSet resultDataSet = new DataSet();
-			if(!StaticVariable.sZENLEREXWebService.Execute(DataSetForServer, ref resultDataSet)){
-				MessageWindow.Show(AccessDataSet.Message(resultDataSet), StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			DataSet resultDataSet;
+			if(!AccessDataSet.Execute(ServerQueryOperationObjectCode, out resultDataSet, QueryCondition.Tables.Cast<DataTable>().ToArray())){
+				AccessDataSet.ShowMessage(resultDataSet);
 				return;
 			}
 			QueryReturnTable = resultDataSet.Tables[QueryReturnTableName];

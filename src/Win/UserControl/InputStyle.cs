@@ -99,9 +99,9 @@ namespace ZENLEREX.Win.UserControl{
 		/// </summary>
 		internal static DataTable Lookup(string Table, string KeyName, string KeyValue){
 			DataSet resultDataSet;
-			if(ZENLEREX.Win.Common.AccessDataSet.Execute("Gy_Reference", ZENLEREX.Win.Common.AccessDataSet.ConditionTable("TableName", Table, "KeyName", KeyName, "KeyValue", KeyValue), out resultDataSet))
+			if(ZENLEREX.Win.Common.AccessDataSet.Execute("Gy_Reference", out resultDataSet, ZENLEREX.Win.Common.AccessDataSet.ConditionTable("TableName", Table, "KeyName", KeyName, "KeyValue", KeyValue)))
 				return resultDataSet.Tables["ReturnTable"];
-			ZENLEREX.Win.Common.MessageWindow.Show(ZENLEREX.Win.Common.AccessDataSet.Message(resultDataSet), ZENLEREX.Win.Common.StaticVariable.MessageBoxTitle, MessageBoxButtons.OK, MessageBoxIcon.Error);
+			ZENLEREX.Win.Common.AccessDataSet.ShowMessage(resultDataSet);
 			return new DataTable();
 		}
 	}
