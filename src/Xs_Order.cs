@@ -376,6 +376,8 @@ namespace ZENLEREX.Client.Xs{
 			this.IfLimitPrice();                         //判断产品最低限价
 			ZENLEREX.Win.UserControl.GridInput gridInput = (ZENLEREX.Win.UserControl.GridInput)this.FindControl(this.GridInputName);
 			if(!this.ThisBillDataValidity(gridInput)) return;      //验证明细表数据的合法性
+			// Freight and OutPrice are refreshed on every row before the bill data is taken.
+			this.GridFsOutPrice();  //运费与委托单位名称与客户产品本币单价
 			System.Data.DataSet resultDataSet;
 			System.Data.DataSet billDataSet = this.GetBillData;
 			switch(this.OperationState){
@@ -400,8 +402,6 @@ namespace ZENLEREX.Client.Xs{
 					}
 					break;
 			}
-			// Freight and OutPrice are refreshed on every row after either save outcome.
-			this.GridFsOutPrice();  //运费与委托单位名称与客户产品本币单价
 		}
 		/// <summary>
 		/// 按钮[删除]操作

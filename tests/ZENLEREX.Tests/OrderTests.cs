@@ -137,13 +137,14 @@ namespace ZENLEREX.Tests
                 "第(1)行产品的含税单价(5.0000)小于最低单价(10.0000)！", "第1行\"客户产品名称\"不能为空！" }, Ui.Messages);
             Assert.Equal(0, order.OperationState);
             Ui.Edit(grid, 1, "CusMaterialCode", null);
+            Ui.Type(order.FindControl("FYPrice"), "1");
             Ui.Answer(Ui.Message());
             Ui.Click(order, "SaveButton");
             Assert.Equal(2, order.OperationState);
             Assert.True(Ui.Button(order, "UpdateButton").Enabled && Ui.Button(order, "CheckButton").Enabled);
             DataSet stored = Stored(file, "3");
             Assert.Equal("C002", stored.Tables["MainTable"].Rows[0]["CusCode"]);
-            Assert.Equal(new[] { 50m }, stored.Tables["DetailTable"].Rows.Cast<DataRow>().Select(r => (decimal)r["WholeMoney"]));
+            Assert.Equal(new[] { 50m, 1m, 4m }, new[] { "WholeMoney", "FYPrice", "OutPrice" }.Select(n => (decimal)stored.Tables["DetailTable"].Rows[0][n]));
             Assert.Equal("北京远大实业有限公司", Text(order, "CusName"));
             order.Close();
         }
