@@ -1270,16 +1270,14 @@ namespace ZENLEREX.Client.Xs{
 									// 获得本币的含税金额
 									this.GridChangeFor(gridInput,IntRow);
 								}else{
-									// This branch writes to gridInput.Row, the grid's current row,
-									// rather than IntRow. It clears the prices and amounts when
-									// AccRate is zero.
-									gridInput[gridInput.Row,"TaxUnitPrice"] = null;
-									gridInput[gridInput.Row,"UnitPrice"] = null;
-									gridInput[gridInput.Row,"BillMoney"] = null;
-									gridInput[gridInput.Row,"TaxMoney"] = null;
-									gridInput[gridInput.Row,"CapWholeMoney"] = null;
-									gridInput[gridInput.Row,"CapBillMoney"] = null;
-									gridInput[gridInput.Row,"CapTaxMoney"] = null;
+									// AccRate is zero: the row's prices and amounts are cleared.
+									gridInput[IntRow,"TaxUnitPrice"] = null;
+									gridInput[IntRow,"UnitPrice"] = null;
+									gridInput[IntRow,"BillMoney"] = null;
+									gridInput[IntRow,"TaxMoney"] = null;
+									gridInput[IntRow,"CapWholeMoney"] = null;
+									gridInput[IntRow,"CapBillMoney"] = null;
+									gridInput[IntRow,"CapTaxMoney"] = null;
 								}
 							}
 						}else{

@@ -199,6 +199,7 @@ namespace ZENLEREX.Client.Xs
             else
             {
                 UI.ShowDialog();
+                UI.Dispose();
             }
         }
 
@@ -226,6 +227,7 @@ namespace ZENLEREX.Client.Xs
             else
             {
                 UI.ShowDialog();
+                UI.Dispose();
             }
         }
 
@@ -243,6 +245,7 @@ namespace ZENLEREX.Client.Xs
                     if (this.QueryCondition != null)
                         this.QueryOperation();
                 }
+                SetQueryUI.Dispose();
             }
             else
             {
@@ -338,8 +341,7 @@ namespace ZENLEREX.Client.Xs
                     }
                     break;
                 case System.Windows.Forms.Keys.F:
-                    // Ctrl+F depends on BrowseButton being enabled, not QueryButton.
-                    if ((System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Control) == System.Windows.Forms.Keys.Control && BrowseButton.Enabled)
+                    if ((System.Windows.Forms.Control.ModifierKeys & System.Windows.Forms.Keys.Control) == System.Windows.Forms.Keys.Control && QueryButton.Enabled)
                     {
                         this.QueryButtonOperation(true);
                     }
