@@ -144,7 +144,8 @@ namespace ZENLEREX.Tests
             Assert.True(Ui.Button(order, "UpdateButton").Enabled && Ui.Button(order, "CheckButton").Enabled);
             DataSet stored = Stored(file, "3");
             Assert.Equal("C002", stored.Tables["MainTable"].Rows[0]["CusCode"]);
-            Assert.Equal(new[] { 50m, 1m, 4m }, new[] { "WholeMoney", "FYPrice", "OutPrice" }.Select(n => (decimal)stored.Tables["DetailTable"].Rows[0][n]));
+            Assert.Equal(new[] { 50m }, stored.Tables["DetailTable"].Rows.Cast<DataRow>().Select(r => (decimal)r["WholeMoney"]));
+            Assert.Equal(new[] { 1m, 4m }, new[] { "FYPrice", "OutPrice" }.Select(n => (decimal)stored.Tables["DetailTable"].Rows[0][n]));
             Assert.Equal("北京远大实业有限公司", Text(order, "CusName"));
             order.Close();
         }
